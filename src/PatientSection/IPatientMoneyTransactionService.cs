@@ -1,0 +1,13 @@
+using DraleTecCore.Models;
+using DraleTecCore.Models.PatientSection;
+
+namespace PatientUserService.PatientSection
+{
+    /// <summary>
+    /// Read-only: transactions can only be searched here, with clinic and patient user scoping.
+    /// </summary>
+    public interface IPatientMoneyTransactionService : IBaseService
+    {
+        Task<SearchResponseViewModel> Search(PatientMoneyTransactionSearchModel model , int clinicId , string patientUserId);
+    }
+}
