@@ -1,7 +1,7 @@
 using AutoMapper;
-using DraleTecCommonHelper;
-using DraleTecModel;
-using DraleTecModel.PatientSection;
+using HealthyPlusCommonHelper;
+using HealthyPlusModel;
+using HealthyPlusModel.PatientSection;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using Chronicle.Services;
@@ -12,7 +12,7 @@ namespace PatientUserService
     {
         protected readonly IMapper Mapper;
 
-        public BaseService(DraleTecContext context,
+        public BaseService(HealthyPlusContext context,
             IExternalApiLoggingService externalLogService,
             IMapper mapper, IErrorLoggingService errorLogger,
             IHttpContextAccessor httpContextAccessor)

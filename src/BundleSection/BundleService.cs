@@ -1,7 +1,6 @@
 using AutoMapper;
 using Chronicle.Services;
 using HealthyPlusCommonHelper.BundleSection;
-using HealthyPlusCore.CommonHelpers;
 using HealthyPlusCore.Models;
 using HealthyPlusCore.Models.BundleSection;
 using HealthyPlusCore.Models.MedicalStaffSection;

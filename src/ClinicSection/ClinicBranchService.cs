@@ -1,9 +1,7 @@
 using AutoMapper;
 using Chronicle.Services;
-using HealthyPlusCore.CommonHelpers;
 using HealthyPlusCore.Models;
 using HealthyPlusCore.Models.ClinicSection;
-using HealthyPlusCore.Models.SecurityUserSection;
 using HealthyPlusModel;
 using HealthyPlusModel.ClinicSection;
 using Microsoft.AspNetCore.Http;

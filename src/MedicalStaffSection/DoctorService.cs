@@ -1,7 +1,6 @@
 using AutoMapper;
 using Chronicle.Services;
 using HealthyPlusCommonHelper.MedicalStaffSection;
-using HealthyPlusCore.CommonHelpers;
 using HealthyPlusCore.Models;
 using HealthyPlusCore.Models.MedicalStaffSection;
 using HealthyPlusModel;

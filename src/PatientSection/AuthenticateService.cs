@@ -1,8 +1,8 @@
 using AutoMapper;
-using DraleTecCore.Helpers;
-using DraleTecCore.Models;
-using DraleTecCore.Models.Security;
-using DraleTecModel.PatientSection;
+using HealthyPlusCore.Helpers;
+using HealthyPlusCore.Models;
+using HealthyPlusCore.Models.Security;
+using HealthyPlusModel.PatientSection;
 using Microsoft.Extensions.Options;
 using Microsoft.IdentityModel.Tokens;
 using PatientModel.PatientSection;

@@ -1,5 +1,5 @@
-using DraleTecCore.Models;
-using DraleTecCore.Models.PatientSection.PatientBundleSection;
+using HealthyPlusCore.Models;
+using HealthyPlusCore.Models.PatientSection.PatientBundleSection;
 using PatientModel.PatientPackageSection;
 
 namespace PatientUserService.PatientSection

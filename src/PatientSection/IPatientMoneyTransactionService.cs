@@ -1,5 +1,5 @@
-using DraleTecCore.Models;
-using DraleTecCore.Models.PatientSection;
+using HealthyPlusCore.Models;
+using HealthyPlusCore.Models.PatientSection;
 
 namespace PatientUserService.PatientSection
 {

@@ -1,6 +1,6 @@
-using DraleTecCore.Models.PatientSection.PatientBundleSection;
-using DraleTecCore.Models.Security;
-using DraleTecModel.PatientSection;
+using HealthyPlusCore.Models.PatientSection.PatientBundleSection;
+using HealthyPlusCore.Models.Security;
+using HealthyPlusModel.PatientSection;
 using PatientModel.PatientSection;
 
 namespace PatientUserService.PatientSection

@@ -1,8 +1,8 @@
 using AutoMapper;
-using DraleTecCommonHelper.PatientSection;
-using DraleTecCore.Models;
-using DraleTecCore.Models.PatientSection.PatientBundleSection;
-using DraleTecModel;
+using HealthyPlusCommonHelper.PatientSection;
+using HealthyPlusCore.Models;
+using HealthyPlusCore.Models.PatientSection.PatientBundleSection;
+using HealthyPlusModel;
 using Microsoft.AspNetCore.Http;
 using Chronicle.Services;
 
@@ -12,7 +12,7 @@ namespace PatientUserService.PatientSection
     {
         private IPatientBundleCommonHelper patientBundleCommonHelper;
 
-        public PatientBundleService(DraleTecContext db,
+        public PatientBundleService(HealthyPlusContext db,
             IExternalApiLoggingService externalLogService,
             IMapper Mapper, IPatientBundleCommonHelper patientBundleCommonHelper, IErrorLoggingService errorLogger,
             IHttpContextAccessor httpContextAccessor) : base(db, externalLogService, Mapper, errorLogger, httpContextAccessor)

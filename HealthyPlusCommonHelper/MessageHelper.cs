@@ -1,0 +1,5 @@
+namespace HealthyPlusCommonHelper;
+
+public class MessageHelper : IMessageHelper
+{
+}

@@ -1,0 +1,7 @@
+namespace HealthyPlusCore.Enums;
+
+public enum ClinicConfigTypeEnum
+{
+    PatientConfig,
+    Loyalty
+}

@@ -1,0 +1,6 @@
+namespace HealthyPlusCore.Enums;
+
+public enum PatientSummaryTypeEnum
+{
+    Financial
+}

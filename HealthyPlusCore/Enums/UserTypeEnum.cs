@@ -1,0 +1,7 @@
+namespace HealthyPlusCore.Enums;
+
+public enum UserTypeEnum
+{
+    PatientUser,
+    Patient
+}

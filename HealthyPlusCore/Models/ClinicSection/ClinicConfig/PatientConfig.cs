@@ -1,0 +1,6 @@
+namespace HealthyPlusCore.Models.ClinicSection.ClinicConfig;
+
+public class PatientConfig
+{
+    public bool EnableLogin { get; set; }
+}

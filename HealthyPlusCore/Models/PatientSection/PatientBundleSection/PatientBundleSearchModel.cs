@@ -1,0 +1,6 @@
+namespace HealthyPlusCore.Models.PatientSection.PatientBundleSection;
+
+public class PatientBundleSearchModel : BaseSearchModel
+{
+    public int PatientId { get; set; }
+}

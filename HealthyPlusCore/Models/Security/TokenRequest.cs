@@ -1,0 +1,7 @@
+namespace HealthyPlusCore.Models.Security;
+
+public class TokenRequest
+{
+    public string? Username { get; set; }
+    public string? Password { get; set; }
+}

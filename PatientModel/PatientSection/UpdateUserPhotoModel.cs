@@ -1,0 +1,6 @@
+namespace PatientModel.PatientSection;
+
+public class UpdateUserPhotoModel
+{
+    public string? PhotoBase64 { get; set; }
+}
