@@ -86,8 +86,8 @@ namespace PatientUserService
                 else if (digits.Length == 10 && !digits.StartsWith('0'))
                 {
                     variants.Add("0" + digits);
-                    variants.Add("+2" + digits);
-                    variants.Add("2" + digits);
+                    variants.Add("+20" + digits);
+                    variants.Add("20" + digits);
                 }
             }
 

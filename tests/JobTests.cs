@@ -20,6 +20,9 @@ public class JobTests
         var user = app.Db(db => db.PatientUsers.Single());
         Assert.Equal((1, App.Mobile, 1), (user.PatientId, user.UserName, user.ClinicId));
         Assert.True(IdentityHelper.VerifyHashedPassword(user.PasswordHash!, App.Password));
+        app.Db(db => db.Patients.Where(p => p.ClinicId == 2).ExecuteDelete());
+        Assert.True(await app.Register("01000000009", 2));
+        Assert.Equal(1, app.Db(db => db.Patients.Single(p => p.ClinicId == 2).Code));
     }
 
     [Fact]
@@ -241,6 +244,7 @@ public class JobTests
         var id = (await client.Post("/PatientMoneyPackage/Insert", TopUp))!["patientMoneyPackageId"]!.GetValue<int>();
         var edited = await client.Post("/PatientMoneyPackage/Edit", new { patientMoneyPackageId = id, transactionDate = App.Day, clinicBranchId = 1, payVisa = 400 });
         Assert.Equal(400f, edited!["payVisa"]!.GetValue<float>());
+        Assert.Null(await client.Post("/PatientMoneyPackage/Edit", new { patientMoneyPackageId = id, transactionDate = App.Day, clinicBranchId = 1, payVisa = -100 }));
         Assert.Equal(400f, app.Db(db => db.ClinicMoneyTransactions.Single().In));
     }
 

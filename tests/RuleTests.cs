@@ -19,7 +19,7 @@ public class RuleTests
     [Theory]
     [InlineData("01012345678", "01012345678,+201012345678,201012345678")]
     [InlineData(" +20 101 234 5678 ", "+20 101 234 5678,201012345678,01012345678,+201012345678")]
-    [InlineData("1012345678", "1012345678,01012345678,+21012345678,21012345678")]
+    [InlineData("1012345678", "1012345678,01012345678,+201012345678,201012345678")]
     [InlineData(" ", "")]
     public void Phone_variants(string phone, string expected)
         => Assert.Equal(expected.Split(',', StringSplitOptions.RemoveEmptyEntries).Order(), PhoneVariants.Of(phone).Order());
@@ -83,11 +83,18 @@ public class RuleTests
     }
 
     [Fact]
-    public async Task Sign_in_fails_with_a_wrong_password_or_with_login_disabled()
+    public async Task Sign_in_fails_with_a_wrong_password_or_with_login_disabled_and_refresh_when_expired_or_deleted()
     {
         using var app = new App();
         await app.Register();
         Assert.Equal(HttpStatusCode.Unauthorized, (await app.Token("Wrong#123")).StatusCode);
+        async Task<HttpStatusCode> Refresh(string token) => (await app.CreateClient().PostAsync("/Authenticate/RefreshToken?token=" + Uri.EscapeDataString(token), null)).StatusCode;
+        var expired = (await (await app.Token()).Json())!["accessToken"]!["refresh"]!["token"]!.GetValue<string>();
+        app.Db(db => db.PatientRefreshTokens.Single(t => t.Token == expired).ExpiresUtc = DateTime.UtcNow.AddMinutes(-1));
+        Assert.Equal(HttpStatusCode.Unauthorized, await Refresh(expired));
+        var refresh = (await (await app.Token()).Json())!["accessToken"]!["refresh"]!["token"]!.GetValue<string>();
+        app.Db(db => db.PatientUsers.Single().IsDeleted = true);
+        Assert.Equal(HttpStatusCode.Unauthorized, await Refresh(refresh));
         Assert.True(await app.Register("01000000002", 2));
         Assert.Equal(HttpStatusCode.Unauthorized, (await app.Token(App.Password, "01000000002", 2)).StatusCode);
     }
@@ -116,13 +123,14 @@ public class RuleTests
     }
 
     [Fact]
-    public async Task A_used_package_cannot_be_edited()
+    public async Task A_used_package_cannot_be_edited_or_deleted()
     {
         using var app = new App();
         var (client, _) = await app.Patient();
         var id = (await client.Post("/PatientMoneyPackage/Insert", JobTests.TopUp))!["patientMoneyPackageId"]!.GetValue<int>();
         app.Db(db => db.OperationRecordReceipts.Add(new OperationRecordReceipt { ClinicId = 1, PatientMoneyPackageId = id }));
         Assert.Null(await client.Post("/PatientMoneyPackage/Edit", new { patientMoneyPackageId = id, transactionDate = App.Day, clinicBranchId = 1, payVisa = 400 }));
+        Assert.False((await (await client.DeleteAsync($"/PatientMoneyPackage/Delete?id={id}")).Json())!.GetValue<bool>());
         Assert.Equal((250f, 250f), app.Db(db => (db.PatientMoneyPackages.Single().PayVisa, db.ClinicMoneyTransactions.Single().In)));
     }
 
@@ -143,7 +151,7 @@ public class RuleTests
     }
 
     [Fact]
-    public async Task Loyalty_balance_after_on_a_short_first_page()
+    public async Task Loyalty_balance_after_on_each_page()
     {
         using var app = new App();
         var (client, _) = await app.Patient();
@@ -151,6 +159,8 @@ public class RuleTests
         var result = await client.Post("/PatientLoyaltyPoint/Search", new { take = 2 });
         Assert.Equal(3, result!["totalRows"]!.GetValue<int>());
         Assert.Equal([50, 300], result["list"].Of<int>("balanceAfter"));
+        var secondPage = await client.Post("/PatientLoyaltyPoint/Search", new { skip = 2, take = 2 });
+        Assert.Equal([200], secondPage!["list"].Of<int>("balanceAfter"));
     }
 
     [Fact]

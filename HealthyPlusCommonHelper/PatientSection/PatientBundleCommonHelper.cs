@@ -14,6 +14,6 @@ public class PatientBundleCommonHelper(HealthyPlusContext context, IExternalApiL
     public async Task<SearchResponseViewModel> Search(PatientBundleSearchModel model, int clinicId, bool isClinicUser)
     {
         var query = db.PatientBundles.Include(s => s.Bundle).Where(s => s.ClinicId == clinicId && s.PatientId == model.PatientId);
-        return await Page(query.OrderByDescending(s => s.TransactionDate), model);
+        return await Page(query.OrderByDescending(s => s.TransactionDate).ThenByDescending(s => s.PatientBundleId), model);
     }
 }

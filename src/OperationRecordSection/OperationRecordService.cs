@@ -34,7 +34,7 @@ namespace PatientUserService.OperationRecordSection
                 var response = new SearchResponseViewModel()
                 {
                     Total = await db_model.CountAsync(),
-                    Data = await db_model.Select(op => new
+                    Data = await db_model.OrderBy(op => op.OperationRecordId).Select(op => new
                     {
                         op.OperationRecordId,
                         op.OperationDate,

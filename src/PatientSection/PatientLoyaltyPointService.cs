@@ -67,10 +67,15 @@ namespace PatientUserService.PatientSection
                 // A missing sum (no rows) counts as 0.
                 var totalBalance = (allIn ?? 0) - (allOut ?? 0);
                 var pageOutflow = rows.Sum(t => t.PointsIn - t.PointsOut);
-                // The starting point is the overall balance minus this page's net points. For
-                // example, a total of 500 with a page net of +120 starts the walk at 380, and each
-                // row then adds its own net.
-                var runningBalance = totalBalance - pageOutflow;
+                // Net points of every transaction newer than this page, whatever the dates filter.
+                var newest = rows.FirstOrDefault();
+                var laterNet = newest == null ? 0 : await db.PatientLoyaltyPointTransactions
+                    .Where(t => t.ClinicId == clinicId && t.PatientId == patientId && (t.TransactionDate > newest.TransactionDate || (t.TransactionDate == newest.TransactionDate && t.PatientLoyaltyPointTransactionId > newest.PatientLoyaltyPointTransactionId)))
+                    .SumAsync(t => (int?)(t.PointsIn - t.PointsOut)) ?? 0;
+                // The starting point is the overall balance minus the net points of the newer
+                // transactions and of this page. For example, a total of 500 with +50 newer and a
+                // page net of +120 starts the walk at 330, and each row then adds its own net.
+                var runningBalance = totalBalance - laterNet - pageOutflow;
 
                 // Walk rows oldest->newest to compute post-balance, then return newest first.
                 var withBalance = rows

@@ -81,7 +81,7 @@ namespace PatientUserService.PatientSection
         public async Task<PatientMoneyPackageViewModel> Edit(PatientMoneyPackageViewModel model, int clinicId, string patientUserId)
         {
             if (!model.PatientMoneyPackageId.HasValue ||
-            model.PayVisa == 0 )
+            model.PayVisa <= 0 )
             {
                 return null;
             }
@@ -144,7 +144,10 @@ namespace PatientUserService.PatientSection
                 {
                     throw new Exception("Patient Money Package not found");
                 }
-
+                if (await db.OperationRecordReceipts.AnyAsync(s => s.ClinicId == clinicId && s.PatientMoneyPackageId == id) || await db.ReturnedPatientMoneyPackages.AnyAsync(s => s.ClinicId == clinicId && s.PatientMoneyPackageId == id))
+                {
+                    throw new Exception("This package has been used, you can't delete it");
+                }
 
                 db.PatientMoneyPackages.Remove(patientMoneyPackage);
               

@@ -38,7 +38,7 @@ namespace PatientUserService.PatientSection
                 var clinicId = await fm.Get();
                 await ClinicConfig<HealthyPlusCore.Models.ClinicSection.ClinicConfig.PatientConfig>(clinicId, HealthyPlusCore.Enums.ClinicConfigTypeEnum.PatientConfig);
                 var patient = await db.Patients.FirstOrDefaultAsync(p => p.ClinicId == clinicId && (p.Mobile == "+2" + model.Mobile || p.Mobile2 == "+2" + model.Mobile || p.Mobile == model.Mobile || p.Mobile2 == model.Mobile));
-                int maxCode = db.Patients.Where(p => p.ClinicId == clinicId).Max(p => p.Code);
+                int maxCode = db.Patients.Where(p => p.ClinicId == clinicId).Max(p => (int?)p.Code) ?? 0;
                 var createdId = await db.Patients.Where(p => p.ClinicId == clinicId).OrderByDescending(p => p.PatientId).Select(p => p.CreatedId).FirstOrDefaultAsync();
                 if (patient == null)
                 {
@@ -136,13 +136,13 @@ namespace PatientUserService.PatientSection
             {
                 return null;
             }
-            PatientRefreshToken? refreshToken = await db.PatientRefreshTokens.SingleOrDefaultAsync(t => t.Token == token);
+            PatientRefreshToken? refreshToken = await db.PatientRefreshTokens.SingleOrDefaultAsync(t => t.Token == token && t.ExpiresUtc > DateTime.UtcNow);
             PatientUser? patient = null;
             if (refreshToken != null)
             {
                 patient = await db.PatientUsers.FirstOrDefaultAsync(s => s.Id == refreshToken.PatientId) ?? throw new Exception("Patient User Not Found");
                 var config = await ClinicConfig<HealthyPlusCore.Models.ClinicSection.ClinicConfig.PatientConfig>(patient.ClinicId, HealthyPlusCore.Enums.ClinicConfigTypeEnum.PatientConfig);
-                if (!config.EnableLogin)
+                if (!config.EnableLogin || patient.IsDeleted)
                 {
                     return null;
                 }
