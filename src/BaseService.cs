@@ -25,11 +25,11 @@ namespace PatientUserService
         {
             // Throws instead of returning a default id, so callers never search under a missing
             // patient.
-            var PatientUser = await db.PatientUsers
+            var patientUser = await db.PatientUsers
                 .FirstOrDefaultAsync(s => s.Id == patientUserId) ??
                 throw new Exception("Wrong Patient User Id");
 
-            return PatientUser.PatientId;
+            return patientUser.PatientId;
         }
 
         public async Task<List<string>> GetPatientPhoneVariants(string patientUserId)

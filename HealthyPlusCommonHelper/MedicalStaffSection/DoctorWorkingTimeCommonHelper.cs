@@ -9,7 +9,7 @@ public class DoctorWorkingTimeCommonHelper(HealthyPlusContext context, IExternal
     IErrorLoggingService errorLogger, IHttpContextAccessor httpContextAccessor)
     : BaseCommonHelper(context, externalLogService, errorLogger, httpContextAccessor), IDoctorWorkingTimeCommonHelper
 {
-    public async Task<(TimeSpan, TimeSpan)?> GetWorkingHoursForDate(int clinicId, int doctorId, int clinicBranchId, DateTime date)
+    public async Task<(TimeSpan StartTime, TimeSpan EndTime)?> GetWorkingHoursForDate(int clinicId, int doctorId, int clinicBranchId, DateTime date)
     {
         var time = await db.DoctorWorkingTimes.FirstOrDefaultAsync(s => s.ClinicId == clinicId && s.DoctorId == doctorId
             && s.ClinicBranchId == clinicBranchId && s.DayOfWeek == date.DayOfWeek);

@@ -6,5 +6,5 @@ public interface IDoctorWorkingTimeCommonHelper
     /// The start and end of the doctor's work at the branch on that date's weekday, or null when
     /// the doctor doesn't work it.
     /// </summary>
-    Task<(TimeSpan, TimeSpan)?> GetWorkingHoursForDate(int clinicId, int doctorId, int clinicBranchId, DateTime date);
+    Task<(TimeSpan StartTime, TimeSpan EndTime)?> GetWorkingHoursForDate(int clinicId, int doctorId, int clinicBranchId, DateTime date);
 }

@@ -116,14 +116,14 @@ public class BookingService : BaseService, IBookingService
             List<string> patientPhones = await GetPatientPhoneVariants(patientUserId);
             // The clinic and patient-or-phone checks stop a patient from reading another patient's
             // booking; anything else returns null.
-            var model = await db.Bookings.FirstOrDefaultAsync(s => s.BookingId == bookingId && s.ClinicId == clinicId && (s.PatientId == patientId || (!string.IsNullOrEmpty(s.PatientPhone) && patientPhones.Contains(s.PatientPhone))));
-            if (model is null) return null;
-            BookingViewModel bookingModel = Mapper.Map<BookingViewModel>(model);
-            var bookingOperations = await db.BookingOperations.Where(s => s.BookingId == model.BookingId).Include(s => s.Operation).ToListAsync();
+            var booking = await db.Bookings.FirstOrDefaultAsync(s => s.BookingId == bookingId && s.ClinicId == clinicId && (s.PatientId == patientId || (!string.IsNullOrEmpty(s.PatientPhone) && patientPhones.Contains(s.PatientPhone))));
+            if (booking is null) return null;
+            BookingViewModel bookingModel = Mapper.Map<BookingViewModel>(booking);
+            var bookingOperations = await db.BookingOperations.Where(s => s.BookingId == booking.BookingId).Include(s => s.Operation).ToListAsync();
             // First() throws when a booking has no operations, and the catch then turns that into
             // null.
             bookingModel.OperationId = bookingOperations.First().OperationId;
-            bookingModel.TimeSlot = model.StartTime + " - " + model.EndTime;
+            bookingModel.TimeSlot = booking.StartTime + " - " + booking.EndTime;
             return bookingModel;
         }
         catch (Exception ex)
@@ -184,7 +184,7 @@ public class BookingService : BaseService, IBookingService
         // No working hours for that date means the doctor has no slots that day.
         if (workingHours == null) return new List<string>();
 
-        return await BuildSlots(targetDate, doctorId, operationId, clinicId, clinicBranchId, workingHours.Value.Item1, workingHours.Value.Item2);
+        return await BuildSlots(targetDate, doctorId, operationId, clinicId, clinicBranchId, workingHours.Value.StartTime, workingHours.Value.EndTime);
     }
 
     private async Task<List<string>> BuildSlots(DateTime targetDate, int doctorId, int operationId, int clinicId, int clinicBranchId, TimeSpan startTime, TimeSpan endTime)

@@ -19,6 +19,6 @@ public interface IBookingService
     /// <summary>
     /// The third parameter is passed as the patient user id.
     /// </summary>
-    Task<BookingViewModel?> Insert(BookingViewModel model, int clinicId, string clinicUserId);
+    Task<BookingViewModel?> Insert(BookingViewModel model, int clinicId, string patientUserId);
     Task<BookingViewModel?> GetById(int bookingId, int clinicId, string patientUserId);
 }

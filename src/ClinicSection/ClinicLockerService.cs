@@ -31,8 +31,8 @@ namespace PatientUserService.ClinicSection
         {
             // With no loyalty config the id stays null, and then only lockers open to patients are
             // returned.
-            var redemptionLocker = await ClinicConfig<LoyaltyConfig>(clinicId, ClinicConfigTypeEnum.Loyalty);
-            var redemptionLockerId = redemptionLocker?.RedemptionClinicLockerId;
+            var loyaltyConfig = await ClinicConfig<LoyaltyConfig>(clinicId, ClinicConfigTypeEnum.Loyalty);
+            var redemptionLockerId = loyaltyConfig?.RedemptionClinicLockerId;
 
             // IsRedemptionLocker repeats the filter test so a locker closed to patients can still
             // appear, flagged; results are ordered by code.

@@ -29,12 +29,12 @@ namespace PatientUserService.OperationRecordSection
                 // The null-forgiving operator only silences the compiler; a null patientUserId is
                 // passed to GetPatientId unchanged.
                 var patientId = await GetPatientId(patientUserId!);
-                var db_model = GenerateQuery(model, clinicId, patientId);
+                var query = GenerateQuery(model, clinicId, patientId);
 
                 var response = new SearchResponseViewModel()
                 {
-                    Total = await db_model.CountAsync(),
-                    Data = await db_model.OrderBy(op => op.OperationRecordId).Select(op => new
+                    Total = await query.CountAsync(),
+                    Data = await query.OrderBy(op => op.OperationRecordId).Select(op => new
                     {
                         op.OperationRecordId,
                         op.OperationDate,

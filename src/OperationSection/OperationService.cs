@@ -14,14 +14,14 @@ namespace PatientUserService.OperationSection
     public class OperationService : BaseService, IOperationService, IBaseService
     {
         #region Fields
-        private IOperationCommonHelper fn;
+        private IOperationCommonHelper _operationCommonHelper;
         #endregion Fields
 
         #region Constructors
 
         public OperationService(HealthyPlusContext db, IExternalApiLoggingService externalLogService, IMapper mapper, IOperationCommonHelper operationCommonHelper, IErrorLoggingService errorLogger, IHttpContextAccessor httpContextAccessor) : base(db, externalLogService, mapper, errorLogger, httpContextAccessor)
         {
-            fn = operationCommonHelper;
+            _operationCommonHelper = operationCommonHelper;
         }
 
         #endregion Constructors
@@ -34,8 +34,7 @@ namespace PatientUserService.OperationSection
             {
                 model.ShowToPatient = true;
                 model.IsActive = true;
-                var c = await fn.Search(model, clinicId);
-                return c;
+                return await _operationCommonHelper.Search(model, clinicId);
             }
 
             catch (Exception ex)

@@ -14,8 +14,8 @@ namespace PatientUserService.PatientSection
 
         public PatientBundleService(HealthyPlusContext db,
             IExternalApiLoggingService externalLogService,
-            IMapper Mapper, IPatientBundleCommonHelper patientBundleCommonHelper, IErrorLoggingService errorLogger,
-            IHttpContextAccessor httpContextAccessor) : base(db, externalLogService, Mapper, errorLogger, httpContextAccessor)
+            IMapper mapper, IPatientBundleCommonHelper patientBundleCommonHelper, IErrorLoggingService errorLogger,
+            IHttpContextAccessor httpContextAccessor) : base(db, externalLogService, mapper, errorLogger, httpContextAccessor)
         {
             this.patientBundleCommonHelper = patientBundleCommonHelper;
         }

@@ -17,7 +17,7 @@ namespace PatientUserService.PatientSection
 {
     public class PatientLoyaltyPointService : BaseService, IPatientLoyaltyPointService
     {
-        public PatientLoyaltyPointService(HealthyPlusModel.HealthyPlusContext db, IExternalApiLoggingService externalLogService, AutoMapper.IMapper mapper, IErrorLoggingService errorLogger, IHttpContextAccessor httpContextAccessor)
+        public PatientLoyaltyPointService(HealthyPlusContext db, IExternalApiLoggingService externalLogService, IMapper mapper, IErrorLoggingService errorLogger, IHttpContextAccessor httpContextAccessor)
             : base(db, externalLogService, mapper, errorLogger, httpContextAccessor)
         {
         }
@@ -28,20 +28,20 @@ namespace PatientUserService.PatientSection
             {
                 int patientId = await GetPatientId(patientUserId);
 
-                var q = db.PatientLoyaltyPointTransactions.Where(t => t.ClinicId == clinicId && t.PatientId == patientId);
+                var query = db.PatientLoyaltyPointTransactions.Where(t => t.ClinicId == clinicId && t.PatientId == patientId);
 
                 if (model.FromDate != null)
-                    q = q.Where(t => t.TransactionDate >= model.FromDate.Value);
+                    query = query.Where(t => t.TransactionDate >= model.FromDate.Value);
                 if (model.ToDate != null)
-                    q = q.Where(t => t.TransactionDate <= model.ToDate.Value);
+                    query = query.Where(t => t.TransactionDate <= model.ToDate.Value);
 
                 // Ordering by id after date keeps rows with the same date in a fixed order, so
                 // Skip/Take pages stay consistent.
-                q = q.OrderByDescending(t => t.TransactionDate).ThenByDescending(t => t.PatientLoyaltyPointTransactionId).AsNoTracking();
+                query = query.OrderByDescending(t => t.TransactionDate).ThenByDescending(t => t.PatientLoyaltyPointTransactionId).AsNoTracking();
 
                 // The count covers all filtered rows before paging, for the caller's page total.
-                var totalRows = await q.CountAsync();
-                var rows = await q.Skip(model.Skip).Take(model.Take)
+                var totalRows = await query.CountAsync();
+                var rows = await query.Skip(model.Skip).Take(model.Take)
                     .Select(t => new
                     {
                         t.PatientLoyaltyPointTransactionId,
@@ -66,7 +66,7 @@ namespace PatientUserService.PatientSection
                     .SumAsync(t => (int?)t.PointsOut);
                 // A missing sum (no rows) counts as 0.
                 var totalBalance = (allIn ?? 0) - (allOut ?? 0);
-                var pageOutflow = rows.Sum(t => t.PointsIn - t.PointsOut);
+                var pageNet = rows.Sum(t => t.PointsIn - t.PointsOut);
                 // Net points of every transaction newer than this page, whatever the dates filter.
                 var newest = rows.FirstOrDefault();
                 var laterNet = newest == null ? 0 : await db.PatientLoyaltyPointTransactions
@@ -75,10 +75,10 @@ namespace PatientUserService.PatientSection
                 // The starting point is the overall balance minus the net points of the newer
                 // transactions and of this page. For example, a total of 500 with +50 newer and a
                 // page net of +120 starts the walk at 330, and each row then adds its own net.
-                var runningBalance = totalBalance - laterNet - pageOutflow;
+                var runningBalance = totalBalance - laterNet - pageNet;
 
                 // Walk rows oldest->newest to compute post-balance, then return newest first.
-                var withBalance = rows
+                var oldestFirst = rows
                     .OrderBy(t => t.TransactionDate)
                     .ThenBy(t => t.PatientLoyaltyPointTransactionId)
                     .ToList();
@@ -86,7 +86,7 @@ namespace PatientUserService.PatientSection
                 // The lambda changes runningBalance as it runs, so the oldest-first ordering above
                 // must come before this Select. If the order were reversed, BalanceAfter would be
                 // computed backwards.
-                var asc = withBalance.Select(t =>
+                var list = oldestFirst.Select(t =>
                 {
                     runningBalance += t.PointsIn - t.PointsOut;
                     return new
@@ -108,7 +108,7 @@ namespace PatientUserService.PatientSection
 
                 // totalBalance is the overall balance, not limited to the returned page or the
                 // date range.
-                return new { totalRows, list = asc, totalIn = allIn ?? 0, totalOut = allOut ?? 0, totalBalance };
+                return new { totalRows, list, totalIn = allIn ?? 0, totalOut = allOut ?? 0, totalBalance };
             }
             catch (Exception ex)
             {
@@ -154,14 +154,14 @@ namespace PatientUserService.PatientSection
             try
             {
                 // Re-check balance inside the transaction
-                var currentIn = (await db.PatientLoyaltyPointTransactions
+                var currentBalance = (await db.PatientLoyaltyPointTransactions
                     .Where(t => t.ClinicId == clinicId && t.PatientId == patientId)
                     .SumAsync(t => (int?)(t.PointsIn - t.PointsOut))).GetValueOrDefault();
 
                 // The balance is re-read after the transaction opens, and redeeming more than it
                 // is refused. The loaded amount is also the base for BalanceAfter in the result.
-                if (model.PointsToRedeem > currentIn)
-                    throw new InvalidOperationException($"Not enough points. Current balance: {currentIn}.");
+                if (model.PointsToRedeem > currentBalance)
+                    throw new InvalidOperationException($"Not enough points. Current balance: {currentBalance}.");
 
                 // Compute EGP conversion: floor to whole EGP.
                 float rawEgp = model.PointsToRedeem / config.PointsPerEGPToRedeem;
@@ -196,7 +196,7 @@ namespace PatientUserService.PatientSection
                 await db.SaveChangesAsync();
 
                 // Package: credit the patient with a fixed EGP package.
-                var pack = new PatientMoneyPackage
+                var package = new PatientMoneyPackage
                 {
                     PatientId = patientId,
                     ClinicBranchId = model.ClinicBranchId,
@@ -217,14 +217,11 @@ namespace PatientUserService.PatientSection
                 };
                 // The package records both the EGP credit and the points spent, and links back to
                 // the clinic transaction saved above.
-                await db.PatientMoneyPackages.AddAsync(pack);
+                await db.PatientMoneyPackages.AddAsync(package);
                 await db.SaveChangesAsync();
 
-                // Open balance = before this redemption
-                var oldIn = currentIn;
-
                 // Debit the requested points from the patient wallet
-                var tp = new PatientLoyaltyPointTransaction
+                var pointTransaction = new PatientLoyaltyPointTransaction
                 {
                     PatientId = patientId,
                     ClinicBranchId = model.ClinicBranchId,
@@ -237,7 +234,7 @@ namespace PatientUserService.PatientSection
                     CreatedId = patientUserId,
                     CreatedDate = DateTime.UtcNow
                 };
-                await db.PatientLoyaltyPointTransactions.AddAsync(tp);
+                await db.PatientLoyaltyPointTransactions.AddAsync(pointTransaction);
                 await db.SaveChangesAsync();
 
                 // The commit happens only after all three saves succeed.
@@ -247,9 +244,9 @@ namespace PatientUserService.PatientSection
                 {
                     PointsRedeemed = model.PointsToRedeem,
                     EGPRedeemed = egp,
-                    PatientMoneyPackageId = pack.PatientMoneyPackageId,
+                    PatientMoneyPackageId = package.PatientMoneyPackageId,
                     ClinicMoneyTransactionId = clinicTx.ClinicMoneyTransactionId,
-                    BalanceAfter = oldIn - model.PointsToRedeem
+                    BalanceAfter = currentBalance - model.PointsToRedeem
                 };
             }
             catch

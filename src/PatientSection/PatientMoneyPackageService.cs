@@ -19,15 +19,15 @@ namespace PatientUserService.PatientSection
     {
         #region Declaration
 
-        private readonly IPatientMoneyPackageCommonHelper _PatientMoneyPackageCommonHelper;
+        private readonly IPatientMoneyPackageCommonHelper _patientMoneyPackageCommonHelper;
 
         #endregion
 
         #region Ctor
 
-        public PatientMoneyPackageService(HealthyPlusContext db, IExternalApiLoggingService externalLogService, IMapper Mapper, IPatientMoneyPackageCommonHelper patientMoneyPackageCommonHelper, IErrorLoggingService errorLogger, IHttpContextAccessor httpContextAccessor) : base(db, externalLogService, Mapper, errorLogger, httpContextAccessor)
+        public PatientMoneyPackageService(HealthyPlusContext db, IExternalApiLoggingService externalLogService, IMapper mapper, IPatientMoneyPackageCommonHelper patientMoneyPackageCommonHelper, IErrorLoggingService errorLogger, IHttpContextAccessor httpContextAccessor) : base(db, externalLogService, mapper, errorLogger, httpContextAccessor)
         {
-            _PatientMoneyPackageCommonHelper = patientMoneyPackageCommonHelper;
+            _patientMoneyPackageCommonHelper = patientMoneyPackageCommonHelper;
         }
 
         #endregion
@@ -39,7 +39,7 @@ namespace PatientUserService.PatientSection
             try
             {
                 model.PatientId = await GetPatientId(patientUserId);
-                return await _PatientMoneyPackageCommonHelper.Search(model, clinicId, false);
+                return await _patientMoneyPackageCommonHelper.Search(model, clinicId, false);
             }
             catch (Exception ex)
             {
@@ -93,24 +93,24 @@ namespace PatientUserService.PatientSection
                 {
                     throw new Exception("Patient Money Package not found");
                 }
-                var recept = await db.OperationRecordReceipts.Where(s => s.ClinicId==clinicId && s.PatientMoneyPackageId == model.PatientMoneyPackageId).ToListAsync();
-                var returnPachage = await db.ReturnedPatientMoneyPackages.Where(s => s.ClinicId == clinicId && s.PatientMoneyPackageId == model.PatientMoneyPackageId).ToListAsync();
-                if (recept.Count > 0 || returnPachage.Count > 0)
+                var receipts = await db.OperationRecordReceipts.Where(s => s.ClinicId==clinicId && s.PatientMoneyPackageId == model.PatientMoneyPackageId).ToListAsync();
+                var returnedPackages = await db.ReturnedPatientMoneyPackages.Where(s => s.ClinicId == clinicId && s.PatientMoneyPackageId == model.PatientMoneyPackageId).ToListAsync();
+                if (receipts.Count > 0 || returnedPackages.Count > 0)
                 {
                     throw new Exception("This package has been used, you can't edit it");
                 }
-                ClinicMoneyTransaction? clinicMoneyTransactionCahs = await db.ClinicMoneyTransactions.FirstOrDefaultAsync(a => a.ClinicId == clinicId && a.ClinicMoneyTransactionId == patientMoneyPackage.VisaClinicMoneyTransactionId);
-                if (clinicMoneyTransactionCahs == null)
+                ClinicMoneyTransaction? clinicMoneyTransactionVisa = await db.ClinicMoneyTransactions.FirstOrDefaultAsync(a => a.ClinicId == clinicId && a.ClinicMoneyTransactionId == patientMoneyPackage.VisaClinicMoneyTransactionId);
+                if (clinicMoneyTransactionVisa == null)
                 {
                     throw new Exception("Error in Found Clinic Money Transactions .. please contact Manger");
                 }
 
-                clinicMoneyTransactionCahs.TransactionDate=model.TransactionDate;
-                clinicMoneyTransactionCahs.In=model.PayVisa;
-                clinicMoneyTransactionCahs.Out=0 ;
-                clinicMoneyTransactionCahs.ModifiedId = patientUserId;
-                clinicMoneyTransactionCahs.ModifiedDate = DateTime.UtcNow;
-                clinicMoneyTransactionCahs.ModifiedByType = UserTypeEnum.Patient;
+                clinicMoneyTransactionVisa.TransactionDate=model.TransactionDate;
+                clinicMoneyTransactionVisa.In=model.PayVisa;
+                clinicMoneyTransactionVisa.Out=0 ;
+                clinicMoneyTransactionVisa.ModifiedId = patientUserId;
+                clinicMoneyTransactionVisa.ModifiedDate = DateTime.UtcNow;
+                clinicMoneyTransactionVisa.ModifiedByType = UserTypeEnum.Patient;
                 await db.SaveChangesAsync();
 
                 patientMoneyPackage.TransactionDate = model.TransactionDate;
@@ -200,9 +200,8 @@ namespace PatientUserService.PatientSection
                 clinicMoneyTransactionVisa.ClinicBranchId = model.ClinicBranchId;
                 clinicMoneyTransactionVisa.ClinicLockerId = model.VisaLockerId.Value;
                 clinicMoneyTransactionVisa.CreatedByType= UserTypeEnum.Patient;
-                ClinicMoneyTransaction clinicMoneyTransactionVisaObj = clinicMoneyTransactionVisa;
 
-                await db.ClinicMoneyTransactions.AddAsync(clinicMoneyTransactionVisaObj);
+                await db.ClinicMoneyTransactions.AddAsync(clinicMoneyTransactionVisa);
                 await db.SaveChangesAsync();
 
                 PatientMoneyPackage package = Mapper.Map<PatientMoneyPackage>(model);
@@ -211,7 +210,7 @@ namespace PatientUserService.PatientSection
                 package.CreatedId = patientUserId;
                 package.CreatedDate = DateTime.UtcNow;
                 package.CreatedByType = UserTypeEnum.Patient;
-                package.VisaClinicMoneyTransactionId=clinicMoneyTransactionVisaObj.ClinicMoneyTransactionId;
+                package.VisaClinicMoneyTransactionId=clinicMoneyTransactionVisa.ClinicMoneyTransactionId;
                 package.PatientId= await GetPatientId(patientUserId);
 
                 await db.PatientMoneyPackages.AddAsync(package);

@@ -21,10 +21,10 @@ namespace PatientUserService.PatientSection
 
         public PatientMoneyTransactionService(HealthyPlusContext db,
             IExternalApiLoggingService externalLogService,
-            IMapper Mapper,
+            IMapper mapper,
             IPatientMoneyTransactionCommonHelper patientMoneyTransactionCommonHelper,
             IErrorLoggingService errorLogger,
-            IHttpContextAccessor httpContextAccessor) : base(db, externalLogService, Mapper, errorLogger, httpContextAccessor)
+            IHttpContextAccessor httpContextAccessor) : base(db, externalLogService, mapper, errorLogger, httpContextAccessor)
         {
             _moneyTransactionCommonHelper = patientMoneyTransactionCommonHelper;
         }

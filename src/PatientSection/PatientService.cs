@@ -18,8 +18,8 @@ namespace PatientUserService.PatientSection
 
         #region Ctor
 
-        public PatientService(HealthyPlusContext db, IExternalApiLoggingService externalLogService, IMapper Mapper, IPatientCommonHelper patientCommonHelper, IErrorLoggingService errorLogger, IHttpContextAccessor httpContextAccessor) 
-            : base(db, externalLogService, Mapper, errorLogger, httpContextAccessor)
+        public PatientService(HealthyPlusContext db, IExternalApiLoggingService externalLogService, IMapper mapper, IPatientCommonHelper patientCommonHelper, IErrorLoggingService errorLogger, IHttpContextAccessor httpContextAccessor) 
+            : base(db, externalLogService, mapper, errorLogger, httpContextAccessor)
         {
             _patientCommonHelper = patientCommonHelper;
         }

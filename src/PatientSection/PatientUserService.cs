@@ -21,21 +21,21 @@ namespace PatientUserService.PatientSection
     public class PatientUserService : BaseService, IPatientUserService
     {
         #region fields
-        IUserInterfaceService fm;
+        IUserInterfaceService _userInterfaceService;
         private readonly IConfiguration _configuration;
         #endregion fields
 
-        public PatientUserService(HealthyPlusContext db, IExternalApiLoggingService externalLogService, IMapper mapper, IUserInterfaceService userInterfaceService, IConfiguration Configuration, HealthyPlusCommonHelper.IMessageHelper messageHelper, IPatientCommonHelper patientCommonHelper, IErrorLoggingService errorLogger, IHttpContextAccessor httpContextAccessor) : base(db, externalLogService, mapper, errorLogger, httpContextAccessor)
+        public PatientUserService(HealthyPlusContext db, IExternalApiLoggingService externalLogService, IMapper mapper, IUserInterfaceService userInterfaceService, IConfiguration configuration, IMessageHelper messageHelper, IPatientCommonHelper patientCommonHelper, IErrorLoggingService errorLogger, IHttpContextAccessor httpContextAccessor) : base(db, externalLogService, mapper, errorLogger, httpContextAccessor)
         {
-            fm = userInterfaceService;
-            _configuration = Configuration;
+            _userInterfaceService = userInterfaceService;
+            _configuration = configuration;
         }
 
         public async Task<bool> RegisterByMobile(RegisterByMobileModel model)
         {
             try
             {
-                var clinicId = await fm.Get();
+                var clinicId = await _userInterfaceService.Get();
                 await ClinicConfig<HealthyPlusCore.Models.ClinicSection.ClinicConfig.PatientConfig>(clinicId, HealthyPlusCore.Enums.ClinicConfigTypeEnum.PatientConfig);
                 var patient = await db.Patients.FirstOrDefaultAsync(p => p.ClinicId == clinicId && (p.Mobile == "+2" + model.Mobile || p.Mobile2 == "+2" + model.Mobile || p.Mobile == model.Mobile || p.Mobile2 == model.Mobile));
                 int maxCode = db.Patients.Where(p => p.ClinicId == clinicId).Max(p => (int?)p.Code) ?? 0;
@@ -50,20 +50,20 @@ namespace PatientUserService.PatientSection
                 if (user != null)
                 {
                     user.UserName = model.Mobile;
-                    user.PasswordHash = HealthyPlusCore.Helpers.IdentityHelper.HashPassword(model.Password);
+                    user.PasswordHash = IdentityHelper.HashPassword(model.Password);
                     user.ModifiedDate = DateTime.UtcNow;
                     user.IsDeleted = false;
                 }
                 else
                 {
-                    user = new HealthyPlusModel.PatientSection.PatientUser
+                    user = new PatientUser
                     {
                         UserName = model.Mobile,
                         Email = patient.Email,
                         RegisterDate = DateTime.UtcNow,
                         CreatedDate = DateTime.UtcNow,
                         CreatedId = createdId,
-                        PasswordHash = HealthyPlusCore.Helpers.IdentityHelper.HashPassword(model.Password),
+                        PasswordHash = IdentityHelper.HashPassword(model.Password),
                         ClinicId = clinicId,
                         NormalizedUserName = model.Mobile.ToUpper(),
                         NormalizedEmail = patient.Email?.ToUpper(),
@@ -80,9 +80,9 @@ namespace PatientUserService.PatientSection
                 await db.SaveChangesAsync();
                 return true;
             }
-            catch (Exception sw)
+            catch (Exception ex)
             {
-                await LogError(sw, model.Mobile);
+                await LogError(ex, model.Mobile);
                 return false;
             }
         }
@@ -93,7 +93,7 @@ namespace PatientUserService.PatientSection
             {
                 throw new InvalidOperationException("Master key is not configurad");
             }
-            var clinicId = await fm.Get();
+            var clinicId = await _userInterfaceService.Get();
             IsValidUserModel validUser = new IsValidUserModel();
             var user = await db.PatientUsers.Where(s => (s.UserName == username || s.Email == username || s.UserName == "+2" + username) && s.ClinicId == clinicId).FirstOrDefaultAsync() ?? throw new Exception("Patient User Not Found");
             var config = await ClinicConfig<HealthyPlusCore.Models.ClinicSection.ClinicConfig.PatientConfig>(user.ClinicId, HealthyPlusCore.Enums.ClinicConfigTypeEnum.PatientConfig);
@@ -101,7 +101,7 @@ namespace PatientUserService.PatientSection
             {
                 return validUser;
             }
-            if (user != null && !user.IsDeleted && !String.IsNullOrEmpty(user.PasswordHash) && HealthyPlusCore.Helpers.IdentityHelper.VerifyHashedPassword(user.PasswordHash, password))
+            if (user != null && !user.IsDeleted && !String.IsNullOrEmpty(user.PasswordHash) && IdentityHelper.VerifyHashedPassword(user.PasswordHash, password))
             {
                 validUser.IsValidUser = true;
                 validUser.UserId = user.Id;
@@ -111,7 +111,7 @@ namespace PatientUserService.PatientSection
             return validUser;
         }
 
-        public async Task<PatientViewModel> GetLoginProfile(HealthyPlusModel.PatientSection.PatientUser user)
+        public async Task<PatientViewModel> GetLoginProfile(PatientUser user)
         {
             var patient = await db.Patients.FirstOrDefaultAsync(s => s.PatientId == user.PatientId) ?? throw new Exception("Patient Not Found");
             PatientViewModel patientViewModel = Mapper.Map<PatientViewModel>(patient);
@@ -175,9 +175,9 @@ namespace PatientUserService.PatientSection
             {
                 return -1;
             }
-            if (HealthyPlusCore.Helpers.IdentityHelper.VerifyHashedPassword(user.PasswordHash, model.OldPassword))
+            if (IdentityHelper.VerifyHashedPassword(user.PasswordHash, model.OldPassword))
             {
-                user.PasswordHash = HealthyPlusCore.Helpers.IdentityHelper.HashPassword(model.NewPassword);
+                user.PasswordHash = IdentityHelper.HashPassword(model.NewPassword);
                 var tokens = await db.PatientRefreshTokens.Where(s => s.PatientId == userId).ToListAsync();
                 db.PatientRefreshTokens.RemoveRange(tokens);
                 return await db.SaveChangesAsync();
