@@ -21,13 +21,13 @@ namespace PatientUserService.PatientSection
         {
             var result = new IsAuthenticatedModel();
 
-            // ✅ Validate both Username and Password
+            // Validate both Username and Password
             if (string.IsNullOrEmpty(request.Username) || string.IsNullOrEmpty(request.Password))
             {
                 return result;
             }
 
-            // ✅ Pass both Username and Password to the service
+            // Pass both Username and Password to the service
             var validUser = await patientUserService.IsValidUser(
                 request.Username,
                 request.Password
@@ -70,15 +70,15 @@ namespace PatientUserService.PatientSection
             // The name identifier claim carries the user id and ClinicId carries the clinic, so
             // both must be set on the model before this call.
             Claim[] claims = [
-                new ("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier", model.IsValidUserModel.UserId),
+                new (ClaimTypes.NameIdentifier, model.IsValidUserModel.UserId),
                 new ("ClinicId", model.IsValidUserModel.ClinicId.ToString()),
             ];
             // The secret's UTF-8 bytes are the HMAC key. HS256 needs a key of at least 256 bits,
             // or token creation will fail.
-            SigningCredentials creds = new(new SymmetricSecurityKey(Encoding.UTF8.GetBytes(tokenManagement.Secret)), "HS256");
+            SigningCredentials creds = new(new SymmetricSecurityKey(Encoding.UTF8.GetBytes(tokenManagement.Secret)), SecurityAlgorithms.HmacSha256);
             JwtSecurityToken jwtToken = new(tokenManagement.Issuer, null, claims, null, DateTime.UtcNow.AddDays(tokenManagement.AccessExpiration), creds);
 
-            // ✅ build & save a refresh token
+            // build & save a refresh token
             var refresh = BuildRefreshToken(model.IsValidUserModel.UserId);
             var refreshResponse = await patientUserService.SaveRefreshToken(refresh);
 
@@ -87,7 +87,7 @@ namespace PatientUserService.PatientSection
             if (refreshResponse < 0)
                 return model;
 
-            // ✅ mark authenticated before returning
+            // mark authenticated before returning
             model.IsAuthenticated = true;
 
             // build AccessToken metadata
